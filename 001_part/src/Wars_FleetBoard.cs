@@ -142,12 +142,16 @@ public class Wars_FleetBoard : Wars_SceneElements
                 {
                     if (dialogue.fleetMemberList[i].pName.Equals(dialogue.playerName))
                     {
-                        // Colours are written to textUse[i] using the member index, not the
-                        // per-row layout of 13 + i * 5 used in UpdateComponents.
-                        textUse[i].color = playerNameColor;
-                        textUse[i].color = playerNameColor;
-                        textUse[i].color = playerNameColor;
-                        textUse[i].color = playerNameColor;
+                        // The player's row on this page owns the text slots 13 + row * 5 to
+                        // 16 + row * 5, as in UpdateComponents.
+                        int row = i - currentMemberListPage * 10;
+                        if (row >= 0 && row < 10)
+                        {
+                            textUse[13 + row * 5].color = playerNameColor;
+                            textUse[14 + row * 5].color = playerNameColor;
+                            textUse[15 + row * 5].color = playerNameColor;
+                            textUse[16 + row * 5].color = playerNameColor;
+                        }
                         dialogue.fleet.playerFound = true;
                         Debug.Log("Get Player");
                         break;
@@ -431,10 +435,10 @@ public class Wars_FleetBoard : Wars_SceneElements
         if (fLevel != -1)
             dialogue.fleet.fLevel = fLevel;
         // Stored experience is a percentage of the next level's threshold. With fExp 300 and
-        // fleetLevel[fLevel + 1] of 1200 this gives 25. It is only computed below level 10, and
-        // the fLevel passed in is used even when it is -1, which then reads fleetLevel[0].
-        if (fExp != -1 && fLevel < 10)
-            dialogue.fleet.fExp = (int)(((float)fExp / (float)paths.fleetLevel[fLevel + 1]) * 100);
+        // fleetLevel[level + 1] of 1200 this gives 25. It is only computed below level 10, and
+        // uses the fleet's level, so an fLevel of -1 keeps the level already known.
+        if (fExp != -1 && dialogue.fleet.fLevel < 10)
+            dialogue.fleet.fExp = (int)(((float)fExp / (float)paths.fleetLevel[dialogue.fleet.fLevel + 1]) * 100);
         dialogue.fleet.fPublic = fPublic;
 
         ChangeFleetPage();
@@ -648,9 +652,7 @@ public class Wars_FleetBoard : Wars_SceneElements
 
     public void AddMember(int pID, int pNum, string pName, int pLoginTime, int pRole, bool online)
     {
-        // Every branch, including role changes and removals, is skipped once the list is full,
-        // because the check wraps the whole body.
-        if (dialogue.fleetMemberList.Count < dialogue.fleetMemberList.Capacity)
+        // Only a new member needs a free place; role changes and removals work in a full list.
         {
             Wars_LanguageData.FLEETMEMBER newMember = new Wars_LanguageData.FLEETMEMBER();
             for (int i = 0; i < dialogue.fleetMemberList.Count; i++)
@@ -688,7 +690,7 @@ public class Wars_FleetBoard : Wars_SceneElements
             }
 
             // A removal for a pID not in the list adds nothing.
-            if (pRole != -1)
+            if (pRole != -1 && dialogue.fleetMemberList.Count < dialogue.fleetMemberList.Capacity)
             {
                 newMember.pID = pID;
                 newMember.pNum = pNum;

@@ -81,7 +81,7 @@ public class Wars_ObjectData : MonoBehaviour {
 			{
 				bool[] oldType = gunSets[i].availableType ;
 				gunSets[i].availableType = new bool[6];
-				for(int a =0 ; a < oldType.Length ; a++)
+				for(int a =0 ; a < oldType.Length && a < 6 ; a++)
 					gunSets[i].availableType[a] = oldType[a];
 			}
 			if(gunSets[i].mainGun)
@@ -159,12 +159,12 @@ public class Wars_ObjectData : MonoBehaviour {
 			if(shipData[0].nation < 0 || shipData[0].nation > 7)
 				shipData[0].nation = 0;
 			
-			// The max camera distance is raised to the min before the min is clamped to zero, so a
-			// negative min can stay below max here.
-			if(shipData[0].camMaxDis < shipData[0].camMinDis)
-				shipData[0].camMaxDis =shipData[0].camMinDis;
+			// The min camera distance is clamped to zero before the max is raised to it, so min
+			// never ends above max.
 			if(shipData[0].camMinDis < 0)
 				shipData[0].camMinDis =0;
+			if(shipData[0].camMaxDis < shipData[0].camMinDis)
+				shipData[0].camMaxDis =shipData[0].camMinDis;
 			
 			if(shipData[0].centerHeightMenu < 0)
 				shipData[0].centerHeightMenu = 0;
