@@ -86,6 +86,8 @@ public class BattleScene
         gun.InitializeGun();
         gun.ApplyDataToGun(ship, 0);
         gun.SetGunEnabled(true);
+        // The player has the main guns in hand.
+        gun.isUsingMT = true;
         World.afterUpdate += Controls;
 
         Wars_ObjectData planeData = World.Make<Wars_ObjectData>("PlaneData");
@@ -100,7 +102,7 @@ public class BattleScene
         flight.enginePowerChange = 100;
         planeData.planeData = new[] { flight };
         GameObject planeObject = World.Make("Plane");
-        planeObject.transform.position = new Vector3(0, 100, -300);
+        planeObject.transform.position = new Vector3(0, 400, -300);
         Rigidbody body = planeObject.AddComponent<Rigidbody>();
         body.inertiaTensor = new Vector3(40, 40, 40);
         body.angularDrag = 2;
