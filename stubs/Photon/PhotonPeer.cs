@@ -10,7 +10,7 @@ using System.Net.Sockets;
 
 namespace ExitGames.Client.Photon
 {
-    public enum ConnectionProtocol { Udp, Tcp }
+    public enum ConnectionProtocol { Udp }
 
     public enum DebugLevel { OFF, ERROR, WARNING, INFO, ALL }
 
@@ -33,11 +33,7 @@ namespace ExitGames.Client.Photon
         public Dictionary<byte, object> Parameters = new Dictionary<byte, object>();
     }
 
-    public class OperationResponse
-    {
-        public byte OperationCode;
-        public Dictionary<byte, object> Parameters = new Dictionary<byte, object>();
-    }
+    public class OperationResponse { }
 
     public interface IPhotonPeerListener
     {

@@ -26,7 +26,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Backslash, Return, Space, LeftBracket, RightBracket,
+        Backslash, Return, Space, LeftBracket, RightBracket,
         Alpha1, Alpha2, Alpha3, Alpha4, Alpha5,
         A, D, E, F, G, Q, R, S, T, W,
         LeftShift, LeftAlt, Mouse0, Mouse1

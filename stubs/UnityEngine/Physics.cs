@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     [System.Flags]
     public enum RigidbodyConstraints
@@ -32,7 +32,6 @@ namespace UnityEngine
     {
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true;
         public Vector3 velocity, angularVelocity, inertiaTensor = Vector3.one;
         public RigidbodyConstraints constraints;
 
@@ -42,9 +41,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse)
-                force /= mass;
-            velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+            velocity += (mode == ForceMode.Force ? force / mass : force) * Time.fixedDeltaTime;
         }
 
         /// <summary>Angular acceleration is the torque over the inertia, taken along the world axes.</summary>
@@ -55,8 +52,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (useGravity)
-                velocity += Physics.gravity * dt;
+            velocity += Physics.gravity * dt;
             velocity *= Mathf.Clamp01(1 - drag * dt);
             angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
