@@ -155,6 +155,8 @@ public class MenuScene
     /// <summary>Clicks the middle of a named button or text field.</summary>
     public void Click(string name)
     {
+        if (!named.ContainsKey(name))
+            throw new KeyNotFoundException("no button or field named " + name);
         Wars_MenuButtons b = named[name].GetComponent<Wars_MenuButtons>();
         if (b != null)
         {

@@ -31,9 +31,9 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
+            Console.WriteLine("> " + line);
             try { Run(line.Trim(), menu, battle, server); }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
-            Console.WriteLine("> " + line);
             Console.Write(menu.Screen() + battle.Screen());
             foreach (GameServer.Request request in server.Requests.Skip(requestsShown))
                 Console.WriteLine("server got: " + request);
