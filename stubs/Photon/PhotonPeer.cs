@@ -72,8 +72,6 @@ namespace ExitGames.Client.Photon
                 else if (p.Value is float) { w.Write('f'); w.Write((float)p.Value); }
                 else if (p.Value is string) { w.Write('s'); w.Write((string)p.Value); }
                 else if (p.Value is bool) { w.Write('b'); w.Write((bool)p.Value); }
-                else if (p.Value is byte) { w.Write('y'); w.Write((byte)p.Value); }
-                else if (p.Value is long) { w.Write('l'); w.Write((long)p.Value); }
                 else throw new ArgumentException("cannot send a parameter of type " + p.Value.GetType());
             }
         }
@@ -89,9 +87,7 @@ namespace ExitGames.Client.Photon
                     case 'i': parameters[key] = r.ReadInt32(); break;
                     case 'f': parameters[key] = r.ReadSingle(); break;
                     case 's': parameters[key] = r.ReadString(); break;
-                    case 'b': parameters[key] = r.ReadBoolean(); break;
-                    case 'y': parameters[key] = r.ReadByte(); break;
-                    default: parameters[key] = r.ReadInt64(); break;
+                    default: parameters[key] = r.ReadBoolean(); break;
                 }
             }
             return parameters;
