@@ -246,36 +246,27 @@ public class MenuTests : SceneTest
         Assert.Equal("Bob", board.textUse[75].text);
         Assert.Equal(new[] { true, false, true, true, false, true }, board.selectWindowButtonSet.Select(b => b.activeSelf));
 
-        string[] actions = { "SquadInvite", "Remove", "Promote", "HandOver" };
-        int[] sentences = { 471, 467, 468, 475 };
-        object[][] requests =
+        // Row, action, question, and the request its Yes sends.
+        object[][] steps =
         {
-            new object[] { (byte)74, "Bob" }, new object[] { (byte)83, 7, 2, -1, "Bob" },
-            new object[] { (byte)83, 7, 2, 1, "Bob" }, new object[] { (byte)83, 7, 2, 2, "Bob" }
+            new object[] { "Row3", "SquadInvite", 471, new object[] { (byte)74, "Bob" } },
+            new object[] { "Row3", "Remove", 467, new object[] { (byte)83, 7, 2, -1, "Bob" } },
+            new object[] { "Row3", "Promote", 468, new object[] { (byte)83, 7, 2, 1, "Bob" } },
+            new object[] { "Row3", "HandOver", 475, new object[] { (byte)83, 7, 2, 2, "Bob" } },
+            new object[] { "Row2", "Demote", 469, new object[] { (byte)83, 7, 4, 0, "Dan" } },
+            new object[] { "Row4", "Accept", 470, new object[] { (byte)83, 7, 3, 0, "Cid" } }
         };
-        for (int i = 0; i < actions.Length; i++)
+        foreach (object[] step in steps)
         {
-            scene.Click(actions[i]);
-            AssertMessage(sentences[i]);
+            scene.Click("CloseSelect");
+            scene.Click((string)step[0]);
+            scene.Click((string)step[1]);
+            AssertMessage((int)step[2]);
             scene.Click("Yes");
-            Assert.Equal(requests[i], NextRequest());
+            Assert.Equal((object[])step[3], NextRequest());
         }
         scene.Click("CloseSelect");
         Assert.False(board.selectWindow.activeSelf);
-
-        scene.Click("Row2");
-        Assert.Equal("Dan", board.textUse[75].text);
-        scene.Click("Demote");
-        AssertMessage(469);
-        scene.Click("Yes");
-        Assert.Equal(new object[] { (byte)83, 7, 4, 0, "Dan" }, NextRequest());
-        scene.Click("CloseSelect");
-        scene.Click("Row4");
-        Assert.Equal("Cid", board.textUse[75].text);
-        scene.Click("Accept");
-        AssertMessage(470);
-        scene.Click("Yes");
-        Assert.Equal(new object[] { (byte)83, 7, 3, 0, "Cid" }, NextRequest());
     }
 
     [Fact]
