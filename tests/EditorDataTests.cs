@@ -14,11 +14,13 @@ public class EditorDataTests : SceneTest
         Wars_LanguageData data = World.Make<Wars_LanguageData>("Language");
         data.sentence = new string[485];
         data.sentence[1] = "one";
+        data.sentence[12] = "twelve";
         data.sentence[484] = "Loading";
         data.npcName = new[] { "Nel" };
         data.npcShip = new[] { "Nimble" };
         data.shipName = new[] { "Kite Class" };
         Assert.Equal("one \nsaid Nel on Nimble , a Kite Class", data.StringToLanguage("LanUse1 \\nsaid UseNPCN0 on UseShipN0 , a UShipClass0"));
+        Assert.Equal("one and twelve", data.StringToLanguage("LanUse1 and LanUse12"));
 
         data.loadingText = new[] { World.Make<GUIText>("LoadingText") };
         data.SendMessage("Awake");
@@ -30,7 +32,7 @@ public class EditorDataTests : SceneTest
     {
         string name = Path.Combine(Path.GetTempPath(), "wars_texts_" + Guid.NewGuid().ToString("N"));
         Wars_LanguageData data = World.Make<Wars_LanguageData>(name);
-        data.sentence = new[] { "first", "two\nlines", "third" };
+        data.sentence = new[] { "first", "two\nlines", "last\nof two" };
         data.shipName = new[] { "Kite" };
         data.npcName = new[] { "Nel", "Ody" };
         data.exportText = true;

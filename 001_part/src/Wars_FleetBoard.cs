@@ -511,8 +511,8 @@ public class Wars_FleetBoard : Wars_SceneElements
         // Admirals get every member action, with promote or demote only offered for Seaman or
         // Commander targets. Commanders get accept and the action gated on a lower role only.
         // Seamen can only use the first action, and Pending players get none. selectedFleetMember
-        // is read here without a null check, so these branches need a member already selected when
-        // the player holds one of these roles.
+        // is read here without a null check: as a serialized field it holds an empty member until
+        // a row is selected.
         if (dialogue.fleet.player.pRole == (int)Role.Admiral)
         {
             clickButton[27].gameObject.SetActive(true);

@@ -230,9 +230,10 @@ public class Wars_LanguageData : MonoBehaviour {
 				else { break; }
 			}
 			loopCheck++;
-			// Replace swaps every copy of the same token at once; a non-numeric or out-of-range
-			// index throws here. Literal backslash-n pairs become real newlines.
-			temp = (temp.Replace("LanUse" + idString, sentence[int.Parse(idString)])).Replace("\\n", "\n");
+			// Only the token found is swapped, so a longer token sharing its prefix (LanUse1 and
+			// LanUse12) keeps its own index; a non-numeric or out-of-range index throws here.
+			// Literal backslash-n pairs become real newlines.
+			temp = (temp.Remove(idStart - 5, 6 + idString.Length).Insert(idStart - 5, sentence[int.Parse(idString)])).Replace("\\n", "\n");
 		}
 		
 		//............................
@@ -250,7 +251,7 @@ public class Wars_LanguageData : MonoBehaviour {
 				else { break; }
 			}
 			loopCheck++;
-			temp = (temp.Replace("UseNPCN" + idString, npcName[int.Parse(idString)])).Replace("\\n", "\n");
+			temp = (temp.Remove(idStart - 6, 7 + idString.Length).Insert(idStart - 6, npcName[int.Parse(idString)])).Replace("\\n", "\n");
 		}
 		
 		//............................
@@ -268,7 +269,7 @@ public class Wars_LanguageData : MonoBehaviour {
 				else { break; }
 			}
 			loopCheck++;
-			temp = (temp.Replace("UseShipN" + idString, npcShip[int.Parse(idString)])).Replace("\\n", "\n");
+			temp = (temp.Remove(idStart - 7, 8 + idString.Length).Insert(idStart - 7, npcShip[int.Parse(idString)])).Replace("\\n", "\n");
 		}
 		
 		//............................
@@ -286,7 +287,7 @@ public class Wars_LanguageData : MonoBehaviour {
 				else { break; }
 			}
 			loopCheck++;
-			temp = (temp.Replace("UShipClass" + idString, shipName[int.Parse(idString)])).Replace("\\n", "\n");
+			temp = (temp.Remove(idStart - 9, 10 + idString.Length).Insert(idStart - 9, shipName[int.Parse(idString)])).Replace("\\n", "\n");
 		}
 		
 		//............................
@@ -416,9 +417,10 @@ public class Wars_LanguageData : MonoBehaviour {
 	{
 		try
 		{
-			// The reader is never disposed, and the catch only handles UnityException, so file or
-			// parse errors such as IOException or FormatException pass through.
-			StreamReader sr = new StreamReader(gameObject.name + ".txt");
+			// The reader is disposed when the try block is left, also on an error; the catch only
+			// handles UnityException, so file or parse errors such as IOException or
+			// FormatException pass through.
+			using StreamReader sr = new StreamReader(gameObject.name + ".txt");
 			
 			//------------------------------------------
 			sr.ReadLine();	// ==Sentence==
@@ -444,7 +446,10 @@ public class Wars_LanguageData : MonoBehaviour {
 				}
 				
 			}
-			sr.ReadLine(); // read empty line
+			// Lines up to the empty line continue the last sentence, as the ones above continue
+			// theirs.
+			for(string line = sr.ReadLine(); !string.IsNullOrEmpty(line); line = sr.ReadLine())
+			{ sentence[sentence.Length - 1] += "\n" + line; }
 			
 			Debug.Log("read sentence completed");
 			

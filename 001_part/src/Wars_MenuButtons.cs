@@ -97,7 +97,10 @@ public class Wars_MenuButtons : MonoBehaviour {
 			GetComponent<GUITexture>().texture = Resources.Load(textureName+(!named?"_normal":string.Empty),typeof(Texture)) as Texture;
 			Resources.UnloadAsset(oldTexture);
 		}
-		normal = GetComponent<GUITexture>().texture;
+		// A hovered or pressed button shows mover or mclick, so normal is taken again only when
+		// the path changed or none was kept.
+		if(normal == null || lastPath != textureName)
+			normal = GetComponent<GUITexture>().texture;
 		if(clickTexture)
 			try{
 				// On a path change the cached pressed and hover textures are dropped before

@@ -145,8 +145,8 @@ public class Wars_NavalGun : MonoBehaviour
 		{
 			timeCount += Time.deltaTime;
 
-			// AI turrets aim only every 0.15 seconds, which TurretRotate makes up for by turning
-			// at ten times the speed.
+			// AI turrets aim only every 0.15 seconds, which TurretRotate and BarrelRotation make
+			// up for by turning at ten times the speed.
 			if (timeCount >= 0.15f)
 			{
 				timeCount = 0;
@@ -208,7 +208,8 @@ public class Wars_NavalGun : MonoBehaviour
 					// Keeps reloaded in step with the timers; ShootGuns lowers it for each shot.
 					reloaded++;
 					//Show bullet
-					if (gunL.data.bulletObject != null && i < gunL.data.bulletObject.Length && gunL.bullets[shipValue.ammoSetUsing] > 0)
+					// Only MT guns have more than one ammo set, as in ShootGuns.
+					if (gunL.data.bulletObject != null && i < gunL.data.bulletObject.Length && gunL.bullets[gunG.gunType == Wars_GlobalGunData.GunType.MT ? shipValue.ammoSetUsing : 0] > 0)
 					{
 						gunL.data.bulletObject[i].gameObject.SetActive(true);
 					}
@@ -451,7 +452,7 @@ public class Wars_NavalGun : MonoBehaviour
 				}
 
 				//Set turn back and check turn low angle
-				if (Mathf.Abs(targetAngle) > shipData.gunSets[gunNum].maxRotY && gunG.gunType != Wars_GlobalGunData.GunType.TD && gunG.gunType != Wars_GlobalGunData.GunType.HA)
+				if (Mathf.Abs(targetAngle) > shipData.gunSets[gunNum].maxRotY && gunG.gunType != Wars_GlobalGunData.GunType.TD && gunG.gunType != Wars_GlobalGunData.GunType.HA && gunG.gunType != Wars_GlobalGunData.GunType.MG)
 				{
 					deadAnlge = true;
 				}
@@ -598,7 +599,7 @@ public class Wars_NavalGun : MonoBehaviour
 			Vector3 bAngle = gunL.data.gunBarrel[i].localEulerAngles;
 			if (bAngle.x != (shipValue.shootAngle * gunG.maxShootAngle) && (shipValue.shootAngle >= 0 && shipValue.shootAngle <= 1))
 			{
-				gunL.data.gunBarrel[i].localEulerAngles = new Vector3(GunsMoveToAngle(gunL.data.gunBarrel[i].localEulerAngles.x, (shipValue.shootAngle * gunG.maxShootAngle), 45 * Time.deltaTime), gunL.data.gunBarrel[i].localEulerAngles.y, gunL.data.gunBarrel[i].localEulerAngles.z);
+				gunL.data.gunBarrel[i].localEulerAngles = new Vector3(GunsMoveToAngle(gunL.data.gunBarrel[i].localEulerAngles.x, (shipValue.shootAngle * gunG.maxShootAngle), 45 * Time.deltaTime * (!shipValue.isPlayer ? 10f : 1f)), gunL.data.gunBarrel[i].localEulerAngles.y, gunL.data.gunBarrel[i].localEulerAngles.z);
 			}
 		}
 	}
@@ -647,7 +648,8 @@ public class Wars_NavalGun : MonoBehaviour
 			}
 			else
 			{
-				gunL.data.gunRecoiler[recoilUse].localPosition = recoilPos[recoilUse] + ((1f - ((recoilValue[recoilUse] - 0.2f) / 0.8f)) * (gunG.recoilForce / 10) * Vector3.forward);
+				// Eases from the full push at 0.15 seconds, recoilValue 0.15 / (reloadTime / 2).
+				gunL.data.gunRecoiler[recoilUse].localPosition = recoilPos[recoilUse] + ((1f - ((recoilValue[recoilUse] - 0.15f / (gunL.reloadTime / 2)) / (1f - 0.15f / (gunL.reloadTime / 2)))) * (gunG.recoilForce / 10) * Vector3.forward);
 			}
 			if (recoilValue[recoilUse] >= 1)
 			{

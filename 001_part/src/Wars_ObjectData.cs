@@ -41,7 +41,7 @@ public class Wars_ObjectData : MonoBehaviour {
 			camoREXP = new int[0];
 		}
 			
-		if(camoPath != null && camoPath.Length > 0)
+		if(camoPath != null)
 		{
 			// The camo arrays run in parallel to camoPath; on any mismatch each is resized to
 			// camoPath's length, keeping existing values by index and leaving new slots at

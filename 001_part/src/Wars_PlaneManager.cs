@@ -249,8 +249,8 @@ public class Wars_PlaneManager : MonoBehaviour
 
     public void EngineRoll()
     {
-        // Rotate the propellor as appropriate.
-        m_PropellorModel.Rotate(0, 0, rpm);
+        // Rotate the propellor as appropriate, by the time step so that the spin follows rpm.
+        m_PropellorModel.Rotate(0, 0, rpm * k_RpmToDps * Time.deltaTime);
 
         // Work out the starting state of the blur if motionless, as the throttle is zero.
         int propellorBlurState = 0;
@@ -414,9 +414,9 @@ public class Wars_PlaneManager : MonoBehaviour
     void ControlThrottle()
     {
 
-        // Until the engine reaches idle rpm, the throttle decays towards zero at three times the
-        // change speed, whatever the input.
-        if(baseRPM >= planeData.planeData[0].minRPM)
+        // Until the engine reaches idle rpm, or while the plane is immobilized, the throttle
+        // decays towards zero at three times the change speed, whatever the input.
+        if(baseRPM >= planeData.planeData[0].minRPM && !m_Immobilized)
         {
             // ... gradually change the actual throttle towards it:
             if (throttle < throttleInput)
