@@ -65,9 +65,12 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                     // PhotonGlobal.NeedBgThread only goes up here, one step per 200 ms tick while
                     // connected. Starting from 0, it reaches 5 after five ticks, about one second,
                     // and from then on every tick sends until something else lowers it.
+                    // The peer is read once, as a disconnect status on the main thread may clear
+                    // the field between the check and the send.
+                    ExitGames.Client.Photon.PhotonPeer sender = peer;
                     if (PhotonGlobal.NeedBgThread >= 5)
-                        if (peer != null)
-                            peer.SendOutgoingCommands();
+                        if (sender != null)
+                            sender.SendOutgoingCommands();
                     // The count keeps rising even after the threshold is passed, so it only goes
                     // back under 5 if another part of the game lowers it.
                     PhotonGlobal.NeedBgThread++;
@@ -183,23 +186,25 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                         }
                     case ExitGames.Client.Photon.StatusCode.Disconnect:
                         {
-                            // The peer is cleared before the handler runs. A handler may call
-                            // Connect again and set up a fresh peer, and the clearing must not
-                            // undo it.
+                            // The peer, connecting and a held login reply are cleared before the
+                            // handler runs. A handler may call Connect again and set up a fresh
+                            // peer, and the clearing must not undo it.
                             peer = null;
                             serverConnected = false;
+                            connecting = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
                             // Subscribers get the status name as text, e.g. "Disconnect", not the
                             // numeric code.
                             handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.Disconnect.ToString());
-                            connecting = false;
                             break;
                         }
                     case ExitGames.Client.Photon.StatusCode.ExceptionOnConnect:
                         {
                             peer = null;
                             serverConnected = false;
-                            handleConnectionFailed(ExitGames.Client.Photon.StatusCode.ExceptionOnConnect.ToString());
                             connecting = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            handleConnectionFailed(ExitGames.Client.Photon.StatusCode.ExceptionOnConnect.ToString());
                             break;
                         }
                     default:
@@ -239,42 +244,46 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                         {
                             peer = null;
                             serverConnected = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
                             // connecting is still true only when the timeout hit before a Connect
                             // status was seen. In that case the loss is reported as a failed
                             // connection instead of a dropped one.
                             if (connecting)
                             {
+                                connecting = false;
                                 handleConnectionFailed(ExitGames.Client.Photon.StatusCode.TimeoutDisconnect.ToString());
                             }
                             else
                             {
                                 handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.TimeoutDisconnect.ToString());
                             }
-                            connecting = false;
                             break;
                         }
                     case ExitGames.Client.Photon.StatusCode.DisconnectByServerUserLimit:
                         {
                             peer = null;
                             serverConnected = false;
-                            handleConnectionFailed(ExitGames.Client.Photon.StatusCode.DisconnectByServerUserLimit.ToString());
                             connecting = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            handleConnectionFailed(ExitGames.Client.Photon.StatusCode.DisconnectByServerUserLimit.ToString());
                             break;
                         }
                     case ExitGames.Client.Photon.StatusCode.DisconnectByServerLogic:
                         {
                             peer = null;
                             serverConnected = false;
-                            handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServerLogic.ToString());
                             connecting = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServerLogic.ToString());
                             break;
                         }
                     case ExitGames.Client.Photon.StatusCode.DisconnectByServer:
                         {
                             peer = null;
                             serverConnected = false;
-                            handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServer.ToString());
                             connecting = false;
+                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServer.ToString());
                             break;
                         }
                     default:
