@@ -35,7 +35,7 @@ public class Wars_FleetBoard : Wars_SceneElements
     public string newFleetTag;
     public string exsistingFleetID;
     public Wars_LanguageData.FLEETMEMBER selectedFleetMember;
-    private float checkPlayerTimeer;
+    private float checkPlayerTimer;
 
     private void Awake()
     {
@@ -134,10 +134,10 @@ public class Wars_FleetBoard : Wars_SceneElements
         // sets playerFound once it draws the player's row, which stops this loop.
         if (dialogue.fleet.fID != 0 && !dialogue.fleet.playerFound)
         {
-            checkPlayerTimeer += Time.deltaTime;
-            if (checkPlayerTimeer >= 0.5f)
+            checkPlayerTimer += Time.deltaTime;
+            if (checkPlayerTimer >= 0.5f)
             {
-                checkPlayerTimeer = 0f;
+                checkPlayerTimer = 0f;
                 for (int i = 0; i < dialogue.fleetMemberList.Count; i++)
                 {
                     if (dialogue.fleetMemberList[i].pName.Equals(dialogue.playerName))
@@ -271,12 +271,12 @@ public class Wars_FleetBoard : Wars_SceneElements
                 }
                 // The tag may contain only ASCII letters; the first digit, space or other
                 // character rejects it. An empty tag passes this loop.
-                char[] word1 = newFleetTag.ToCharArray();
-                for (int i = 0; i < word1.Length; i++)
+                char[] tagChars = newFleetTag.ToCharArray();
+                for (int i = 0; i < tagChars.Length; i++)
                 {
-                    if (word1[i] >= 'A' && word1[i] <= 'Z')
+                    if (tagChars[i] >= 'A' && tagChars[i] <= 'Z')
                         continue;
-                    if (word1[i] >= 'a' && word1[i] <= 'z')
+                    if (tagChars[i] >= 'a' && tagChars[i] <= 'z')
                         continue;
 
                     menuFunction.ShowMessageBox(463, 2, true);
@@ -294,8 +294,7 @@ public class Wars_FleetBoard : Wars_SceneElements
             {
                 // Only checks that the ID parses as an integer. The parsed value is not passed on,
                 // so JoinFleet is expected to read the field itself.
-                int fID = -1;
-                if (int.TryParse(exsistingFleetID, out fID))
+                if (int.TryParse(exsistingFleetID, out _))
                     menuFunction.JoinFleet();
                 else
                     menuFunction.ShowMessageBox(329, 2, true);
@@ -316,13 +315,13 @@ public class Wars_FleetBoard : Wars_SceneElements
             {
                 // Promotion to Commander is limited to three Commanders per fleet. The count
                 // covers the whole list, not just the current page.
-                int commnderTotal = 0;
+                int commanderTotal = 0;
                 for (int i = 0; i < dialogue.fleetMemberList.Count; i++)
                 {
                     if (dialogue.fleetMemberList[i].pRole == (int)Role.Commander)
-                        commnderTotal++;
+                        commanderTotal++;
                 }
-                if (commnderTotal < 3)
+                if (commanderTotal < 3)
                     menuFunction.ShowMessageBox(468, 3, true);
                 else
                     menuFunction.ShowMessageBox(485, 2, true);
@@ -438,7 +437,7 @@ public class Wars_FleetBoard : Wars_SceneElements
         // fleetLevel[level + 1] of 1200 this gives 25. It is only computed below level 10, and
         // uses the fleet's level, so an fLevel of -1 keeps the level already known.
         if (fExp != -1 && dialogue.fleet.fLevel < 10)
-            dialogue.fleet.fExp = (int)(((float)fExp / (float)paths.fleetLevel[dialogue.fleet.fLevel + 1]) * 100);
+            dialogue.fleet.fExp = (int)(((float)fExp / paths.fleetLevel[dialogue.fleet.fLevel + 1]) * 100);
         dialogue.fleet.fPublic = fPublic;
 
         ChangeFleetPage();
@@ -489,16 +488,16 @@ public class Wars_FleetBoard : Wars_SceneElements
 
         switch (dialogue.fleet.player.pRole)
         {
-            case 0:
+            case (int)Role.Seaman:
                 textUse[74].text = dialogue.sentence[411] + " " + dialogue.sentence[408];
                 break;
-            case 1:
+            case (int)Role.Commander:
                 textUse[74].text = dialogue.sentence[411] + " " + dialogue.sentence[407];
                 break;
-            case 2:
+            case (int)Role.Admiral:
                 textUse[74].text = dialogue.sentence[411] + " " + dialogue.sentence[406];
                 break;
-            case -2:
+            case (int)Role.Pending:
                 textUse[74].text = dialogue.sentence[411] + " " + dialogue.sentence[409];
                 break;
         }
@@ -517,20 +516,20 @@ public class Wars_FleetBoard : Wars_SceneElements
         {
             clickButton[27].gameObject.SetActive(true);
             selectWindowButtonSet[0].SetActive(true);
-            selectWindowButtonSet[1].SetActive(selectedFleetMember.pRole == (int)Role.Pending ? true : false);
+            selectWindowButtonSet[1].SetActive(selectedFleetMember.pRole == (int)Role.Pending);
             // Shown only when the target ranks below the viewer, comparing the numeric Role
             // values.
-            selectWindowButtonSet[2].SetActive(selectedFleetMember.pRole < dialogue.fleet.player.pRole ? true : false);
-            selectWindowButtonSet[3].SetActive(selectedFleetMember.pRole == (int)Role.Seaman ? true : false);
-            selectWindowButtonSet[4].SetActive(selectedFleetMember.pRole == (int)Role.Commander ? true : false);
+            selectWindowButtonSet[2].SetActive(selectedFleetMember.pRole < dialogue.fleet.player.pRole);
+            selectWindowButtonSet[3].SetActive(selectedFleetMember.pRole == (int)Role.Seaman);
+            selectWindowButtonSet[4].SetActive(selectedFleetMember.pRole == (int)Role.Commander);
             selectWindowButtonSet[5].SetActive(true);
         }
         else if (dialogue.fleet.player.pRole == (int)Role.Commander)
         {
             clickButton[27].gameObject.SetActive(true);
             selectWindowButtonSet[0].SetActive(true);
-            selectWindowButtonSet[1].SetActive(selectedFleetMember.pRole == (int)Role.Pending ? true : false);
-            selectWindowButtonSet[2].SetActive(selectedFleetMember.pRole < dialogue.fleet.player.pRole ? true : false);
+            selectWindowButtonSet[1].SetActive(selectedFleetMember.pRole == (int)Role.Pending);
+            selectWindowButtonSet[2].SetActive(selectedFleetMember.pRole < dialogue.fleet.player.pRole);
             selectWindowButtonSet[3].SetActive(false);
             selectWindowButtonSet[4].SetActive(false);
             selectWindowButtonSet[5].SetActive(false);
@@ -568,16 +567,16 @@ public class Wars_FleetBoard : Wars_SceneElements
 
                 switch (dialogue.fleetMemberList[(currentMemberListPage * 10) + i].pRole)
                 {
-                    case 0:
+                    case (int)Role.Seaman:
                         textUse[16 + i * 5].text = dialogue.sentence[408];
                         break;
-                    case 1:
+                    case (int)Role.Commander:
                         textUse[16 + i * 5].text = dialogue.sentence[407];
                         break;
-                    case 2:
+                    case (int)Role.Admiral:
                         textUse[16 + i * 5].text = dialogue.sentence[406];
                         break;
-                    case -2:
+                    case (int)Role.Pending:
                         textUse[16 + i * 5].text = dialogue.sentence[409];
                         break;
                 }
@@ -653,60 +652,58 @@ public class Wars_FleetBoard : Wars_SceneElements
     public void AddMember(int pID, int pNum, string pName, int pLoginTime, int pRole, bool online)
     {
         // Only a new member needs a free place; role changes and removals work in a full list.
+        Wars_LanguageData.FLEETMEMBER newMember = new Wars_LanguageData.FLEETMEMBER();
+        for (int i = 0; i < dialogue.fleetMemberList.Count; i++)
         {
-            Wars_LanguageData.FLEETMEMBER newMember = new Wars_LanguageData.FLEETMEMBER();
-            for (int i = 0; i < dialogue.fleetMemberList.Count; i++)
+            if (dialogue.fleetMemberList[i].pID == pID)
             {
-                if (dialogue.fleetMemberList[i].pID == pID)
+                // pRole -1 marks a removal. Any other value on a known pID updates that member
+                // in place and re-sorts.
+                if (pRole != -1)
                 {
-                    // pRole -1 marks a removal. Any other value on a known pID updates that member
-                    // in place and re-sorts.
-                    if (pRole != -1)
+                    dialogue.fleetMemberList[i].pRole = pRole;
+                    dialogue.fleetMemberList[i].online = online;
+                    if (pName.Equals(dialogue.playerName))
                     {
-                        dialogue.fleetMemberList[i].pRole = pRole;
-                        dialogue.fleetMemberList[i].online = online;
-                        if (pName.Equals(dialogue.playerName))
-                        {
-                            dialogue.fleet.player.pRole = pRole;
-                            dialogue.fleet.player.online = online;
-                        }
-                        SortMember();
-                        return;
+                        dialogue.fleet.player.pRole = pRole;
+                        dialogue.fleet.player.online = online;
                     }
-                    // Removing the local player or the Admiral disbands the local view: the fleet
-                    // record is replaced and the whole list cleared, which sends ChangeFleetPage
-                    // to the no-fleet page because fName is then no longer filled.
-                    if (pID == dialogue.fleet.player.pID || dialogue.fleetMemberList[i].pRole == (int)Wars_FleetBoard.Role.Admiral)
-                    {
-                        dialogue.fleet = new Wars_LanguageData.FLEET();
-                        dialogue.fleetMemberList.Clear();
-                    }
-                    else
-                        dialogue.fleetMemberList.RemoveAt(i);
-                    UpdateComponents();
-                    ChangeFleetPage();
+                    SortMember();
                     return;
                 }
+                // Removing the local player or the Admiral disbands the local view: the fleet
+                // record is replaced and the whole list cleared, which sends ChangeFleetPage
+                // to the no-fleet page because fName is then no longer filled.
+                if (pID == dialogue.fleet.player.pID || dialogue.fleetMemberList[i].pRole == (int)Role.Admiral)
+                {
+                    dialogue.fleet = new Wars_LanguageData.FLEET();
+                    dialogue.fleetMemberList.Clear();
+                }
+                else
+                    dialogue.fleetMemberList.RemoveAt(i);
+                UpdateComponents();
+                ChangeFleetPage();
+                return;
             }
+        }
 
-            // A removal for a pID not in the list adds nothing.
-            if (pRole != -1 && dialogue.fleetMemberList.Count < dialogue.fleetMemberList.Capacity)
-            {
-                newMember.pID = pID;
-                newMember.pNum = pNum;
-                newMember.pName = pName;
-                newMember.pLoginTime = pLoginTime;
-                newMember.pRole = pRole;
-                newMember.online = online;
+        // A removal for a pID not in the list adds nothing.
+        if (pRole != -1 && dialogue.fleetMemberList.Count < dialogue.fleetMemberList.Capacity)
+        {
+            newMember.pID = pID;
+            newMember.pNum = pNum;
+            newMember.pName = pName;
+            newMember.pLoginTime = pLoginTime;
+            newMember.pRole = pRole;
+            newMember.online = online;
 
-                dialogue.fleetMemberList.Add(newMember);
-                // The player entry shares the same object as the list entry, so later in-place
-                // role edits on the list reach it too.
-                if (pName.Equals(dialogue.playerName))
-                    dialogue.fleet.player = newMember;
+            dialogue.fleetMemberList.Add(newMember);
+            // The player entry shares the same object as the list entry, so later in-place
+            // role edits on the list reach it too.
+            if (pName.Equals(dialogue.playerName))
+                dialogue.fleet.player = newMember;
 
-                SortMember();
-            }
+            SortMember();
         }
     }
 
@@ -741,8 +738,7 @@ public class Wars_FleetBoard : Wars_SceneElements
     {
         // Time is seconds since dialogue.epochStart, printed as day - month - year without zero
         // padding, for example "5 - 3 - 2020".
-        DateTime start = dialogue.epochStart.AddSeconds((double)time);
-        string date = start.Day.ToString() + " - " + start.Month.ToString() + " - " + start.Year.ToString();
-        return date;
+        DateTime start = dialogue.epochStart.AddSeconds(time);
+        return start.Day.ToString() + " - " + start.Month.ToString() + " - " + start.Year.ToString();
     }
 }
