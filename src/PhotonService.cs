@@ -49,7 +49,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         /// that reads or writes encrypting, isLoginDataRequested or loginDataRequestedBool takes
         /// it.
         /// </summary>
-        static private System.Object encryptyKey = new System.Object();
+        static private System.Object encryptionLock = new System.Object();
         Thread photonBg;
         /// <summary>
         /// Runs on its own thread until PhotonGlobal.EndGame is set, waking every 200 ms. It only
@@ -173,7 +173,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             // encrypting is raised and the handshake started under the same lock.
                             // This way a LoginDataBack handled in between sees encrypting and is
                             // held back, rather than being dispatched before encryption exists.
-                            lock (encryptyKey)
+                            lock (encryptionLock)
                             {
                                 encrypting = true;
                                 peer.EstablishEncryption();
@@ -192,7 +192,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             peer = null;
                             serverConnected = false;
                             connecting = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             // Subscribers get the status name as text, e.g. "Disconnect", not the
                             // numeric code.
                             handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.Disconnect.ToString());
@@ -203,7 +203,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             peer = null;
                             serverConnected = false;
                             connecting = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             handleConnectionFailed(ExitGames.Client.Photon.StatusCode.ExceptionOnConnect.ToString());
                             break;
                         }
@@ -218,7 +218,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
 
                     case ExitGames.Client.Photon.StatusCode.EncryptionEstablished:
                         {
-                            lock (encryptyKey)
+                            lock (encryptionLock)
                             {
                                 // Replays a login reply that came in during the handshake, then
                                 // clears the flag so it is dispatched only once.
@@ -244,7 +244,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                         {
                             peer = null;
                             serverConnected = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             // connecting is still true only when the timeout hit before a Connect
                             // status was seen. In that case the loss is reported as a failed
                             // connection instead of a dropped one.
@@ -264,7 +264,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             peer = null;
                             serverConnected = false;
                             connecting = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             handleConnectionFailed(ExitGames.Client.Photon.StatusCode.DisconnectByServerUserLimit.ToString());
                             break;
                         }
@@ -273,7 +273,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             peer = null;
                             serverConnected = false;
                             connecting = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServerLogic.ToString());
                             break;
                         }
@@ -282,7 +282,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                             peer = null;
                             serverConnected = false;
                             connecting = false;
-                            lock (encryptyKey) { isLoginDataRequested = false; }
+                            lock (encryptionLock) { isLoginDataRequested = false; }
                             handleDisconnectedFromServer(ExitGames.Client.Photon.StatusCode.DisconnectByServer.ToString());
                             break;
                         }
@@ -372,7 +372,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
             public delegate void LoginDataResquest(bool nextServer);
             public event LoginDataResquest handleLoginDataResquest;
 
-            public delegate void LoginedChangeScene(string playerName,string access,int playerNum,int porgress,bool test);
+            public delegate void LoginedChangeScene(string playerName,string access,int playerNum,int progress,bool test);
              
             public event LoginedChangeScene handleLoginedChangeScene;
 
@@ -437,13 +437,13 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         public delegate void PlayerStartBattle(int scene, int group, int match, int condition, bool reli);
         public event PlayerStartBattle handlePlayerStartBattle; 
        
-        public delegate void PlayerRoomUpdate(int room, int dd, int cl, int ca, int bc, int bb, int ss, bool babttleRate);
+        public delegate void PlayerRoomUpdate(int room, int dd, int cl, int ca, int bc, int bb, int ss, bool battleRate);
         public event PlayerRoomUpdate handlePlayerRoomUpdate;
 
-        public delegate void CreatePlayerWarship(int ship, int displacement, int team, string playerName, int playerNum, int camoflage, int id, string tagName);
+        public delegate void CreatePlayerWarship(int ship, int displacement, int team, string playerName, int playerNum, int camouflage, int id, string tagName);
         public event CreatePlayerWarship handleCreatePlayerWarship;
 
-        public delegate void ReceiveShipArmor(int playerNum, int deckF, int deckM, int deeckR, int beltF, int beltM, int beltR);
+        public delegate void ReceiveShipArmor(int playerNum, int deckF, int deckM, int deckR, int beltF, int beltM, int beltR);
         public event ReceiveShipArmor handleReceiveShipArmor;
 
         public delegate void ReceivePlayerPosition(int num, string name, string sqName, int level, float posX, float posY,float posZ, float rotY);
@@ -463,7 +463,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         public delegate void PlayerShipBattleSunk(int playerNum);
         public event PlayerShipBattleSunk handlePlayerShipBattleSunk;
 
-        public delegate void PlayerFireWeapon(int ammoSetUsing, int barrelUse, int gunNum, float firePosX, float firePosY, float flirePosZ, float fireDirX, float fireDirY, float fireDirZ, int hitID, float numX, float numY, float numB, int viewID);
+        public delegate void PlayerFireWeapon(int ammoSetUsing, int barrelUse, int gunNum, float firePosX, float firePosY, float firePosZ, float fireDirX, float fireDirY, float fireDirZ, int hitID, float numX, float numY, float numB, int viewID);
         public event PlayerFireWeapon handlePlayerFireWeapon;
 
         public delegate void PlayerShipSmoking(int playerNum);
@@ -479,13 +479,13 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         public delegate void RequestMissionData(int room, int pos);
         public event RequestMissionData handleRequestMissionData;
 
-        public delegate void PlayerStartMission(int PlayerReceiveNationREXPdata, int missNum, int stages, int condition);
+        public delegate void PlayerStartMission(int nation, int missNum, int stages, int condition);
         public event PlayerStartMission handlePlayerStartMission; 
         
         public delegate void PlayerStageClearNext();
         public event PlayerStageClearNext handlePlayerStageClearNext;
         #endregion
-        #region Misc. EVent
+        #region Misc. Event
         public delegate void ServerMessageToPlayer(int message);
         public event ServerMessageToPlayer handleServerMessageToPlayer;
         
@@ -513,7 +513,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         public delegate void ReceivePlayerReward(int dock, int shipDes, int hits, int money, int exp, int pmoney, int pexp, bool levelUp, bool isPre);
         public event ReceivePlayerReward handleReceivePlayerReward;
         #endregion
-        #region Sycn
+        #region Sync
         public delegate void OnSynchronizationPosA(int viewID, float px, float pz, float ry, int pCode);
         public event OnSynchronizationPosA handleOnSynchronizationPosA;
 
@@ -541,7 +541,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
         public event ServerPurchaseResponse handleServerPurchaseResponse; 
         #endregion
         #region ServerStatus
-        public delegate void ServerStatusBack(int fps, int ength, int loginK,int maxPlayer, int totalLogin, float redeemSIP,int addedShip, int spRoomPlayed,int mpRoomPlayed,int addedGun,int newReg,bool restart,bool maintenance,int missionLi,int pRoomPlaying,int roomLis,int mpRoomWaiting,int mpRoomPlaying,int mpPlayingPlayer,int iCreated,int aiPlayin,float diff,float diffd,bool kickop,bool kickod,int opTimes,int odTimes,int jam,int ommandCalled);
+        public delegate void ServerStatusBack(int fps, int ength, int loginK,int maxPlayer, int totalLogin, float redeemSIP,int addedShip, int spRoomPlayed,int mpRoomPlayed,int addedGun,int newReg,bool restart,bool maintenance,int missionLi,int pRoomPlaying,int roomLis,int mpRoomWaiting,int mpRoomPlaying,int mpPlayingPlayer,int iCreated,int aiPlaying,float diff,float diffd,bool kickop,bool kickod,int opTimes,int odTimes,int jam,int commandCalled);
         public event ServerStatusBack handleServerStatusBack; 
         #endregion
         public delegate void UpdateGameWithLink(string link);
@@ -562,7 +562,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                 Debug.Log("Login Received");
                     // The branch depends on the connection and handshake state, so it runs under
                     // the same lock as the Connect and EncryptionEstablished handling.
-                    lock (encryptyKey)
+                    lock (encryptionLock)
                     {
                         // A reply seen before the Connect status, or during the handshake, is
                         // stored instead of dispatched. The EncryptionEstablished status replays
@@ -570,20 +570,20 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
                         if (!serverConnected)
                         {
                             isLoginDataRequested = true;
-                            loginDataRequestedBool = (bool)eventData.Parameters[(byte)1];
+                            loginDataRequestedBool = (bool)eventData.Parameters[1];
                         }
                         else
                             if (encrypting)
                             {
                                 isLoginDataRequested = true;
-                                loginDataRequestedBool = (bool)eventData.Parameters[(byte)1];
+                                loginDataRequestedBool = (bool)eventData.Parameters[1];
                             }
                             else
                             {
                                 // Dispatched at once only when connected and encryption is
                                 // finished. The flag is cleared so a stale stored reply is not
                                 // replayed later.
-                                handleLoginDataResquest((bool)eventData.Parameters[(byte)1]);
+                                handleLoginDataResquest((bool)eventData.Parameters[1]);
                                 isLoginDataRequested = false;
                             }
                     }
@@ -598,28 +598,28 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
             }
             case (byte)ClientEventCode.ReconnectToServer:
 			{
-                handleUpdateAndCheckTime((int)eventData.Parameters[(byte)1]);
+                handleUpdateAndCheckTime((int)eventData.Parameters[1]);
 				break;
             }
             case 4:
                 {
-                    handleConnectionReconnected((string)eventData.Parameters[(byte)1]);
+                    handleConnectionReconnected((string)eventData.Parameters[1]);
                     break;
                 }
             case 5:
                 {
-                    handleFailToConnect((int)eventData.Parameters[(byte)1]);
+                    handleFailToConnect((int)eventData.Parameters[1]);
                     break;
                 }
 
             case 6:
                 {
-                    handleDisconnectedFromServer((string)eventData.Parameters[(byte)1]);
+                    handleDisconnectedFromServer((string)eventData.Parameters[1]);
                     break;
                 }
             case 7:
                 {
-                    handleConnectionFailed((string)eventData.Parameters[(byte)1]);
+                    handleConnectionFailed((string)eventData.Parameters[1]);
                     break;
                 }
             case 9:
@@ -638,7 +638,7 @@ public class PhotonService :	ExitGames.Client.Photon.IPhotonPeerListener
             case 11:
                 {
 
-                    handleUpdatePlayerProgress((int)eventData.Parameters[(byte)1]);
+                    handleUpdatePlayerProgress((int)eventData.Parameters[1]);
                     break;
                 }
             case 12:
