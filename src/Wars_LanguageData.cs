@@ -185,7 +185,7 @@ public class Wars_LanguageData : MonoBehaviour {
 		if(exportText)
 		{ WriteToFile(); }
 		if(importText)
-		{ ReadToFile(); }
+		{ ReadFromFile(); }
 	}
 	//..................................................
 	public void ResetSquad()
@@ -347,7 +347,7 @@ public class Wars_LanguageData : MonoBehaviour {
 		{
         	//---------------------------------------------------------------------
         	sw.WriteLine("== Sentence =="); // First write caption
-        	// ReadToFile parses the count from character 9 onward, so this "Length : " prefix must
+        	// ReadFromFile parses the count from character 9 onward, so this "Length : " prefix must
         	// keep exactly nine characters.
         	sw.WriteLine("Length : " + sentence.Length.ToString()); // write total length of list
 			
@@ -397,7 +397,7 @@ public class Wars_LanguageData : MonoBehaviour {
 	
 	/// <summary>
 	/// Pads the index to width three so every entry prefix is seven characters, "#  5 : ", which
-	/// ReadToFile strips with Substring(7). Indices of 1000 or more break that width.
+	/// ReadFromFile strips with Substring(7). Indices of 1000 or more break that width.
 	/// </summary>
 	string NumberFormat(int i)
 	{
@@ -413,7 +413,7 @@ public class Wars_LanguageData : MonoBehaviour {
 	/// Reads the file WriteToFile produces; sections must come in the same order with one blank
 	/// line after each.
 	/// </summary>
-	void ReadToFile()
+	void ReadFromFile()
 	{
 		try
 		{

@@ -82,7 +82,7 @@ public class Wars_NavalGun : MonoBehaviour
 		shipValue = inputValue;
 		shipData = shipValue.shipData;
 		gunNum = sets;
-		rear = transform.parent.localPosition.z < 0 ? true : false;
+		rear = transform.parent.localPosition.z < 0;
 		//Turn off rotation if angle is 0
 		if (shipData.gunSets[sets].maxRotY == 0)
 		{

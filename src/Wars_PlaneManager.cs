@@ -314,7 +314,7 @@ public class Wars_PlaneManager : MonoBehaviour
         // Use the throttle, as well as other factors, to calculate total engine power.
         ControlThrottle();
 
-        CaluclateAerodynamicEffect();
+        CalculateAerodynamicEffect();
 
         // Calculate the linear forces (AddForce) on the plane.
         CalculateLinearForces();
@@ -449,7 +449,7 @@ public class Wars_PlaneManager : MonoBehaviour
         enginePower = throttle*maxSpeed;
     }
 
-    void CaluclateAerodynamicEffect()
+    void CalculateAerodynamicEffect()
     {
     }
 

@@ -35,7 +35,7 @@ public class Wars_ResourcePath : MonoBehaviour {
 			int exp = startExp;
 			int end = endLevel + 1 <= tonew.Length ? endLevel + 1 : tonew.Length;
 			
-			int new1 = 0;
+			int reportSum = 0;
 						
 			for(int i = startLevel; i < end; i++)
 			{ 
@@ -55,17 +55,17 @@ public class Wars_ResourcePath : MonoBehaviour {
 						// Scales the existing value by a percentage; increasePercent 10 turns 200
 						// into 220. It applies again on every validate while useAuto is set, so
 						// values keep growing.
-						tonew[i] = (int)((float)tonew[i] * ( 1 + increasePercent / 100));
+						tonew[i] = (int)(tonew[i] * ( 1 + increasePercent / 100));
 					}
 				}
 				
 				
 				
 				// With report set, logs the sum of the covered levels' values.
-				if(report) { new1 += tonew[i]; }
+				if(report) { reportSum += tonew[i]; }
 			}
 			
-			if(report) { Debug.Log(new1); }
+			if(report) { Debug.Log(reportSum); }
 		}
 	}
 	
